@@ -1,0 +1,7 @@
+public enum GameState
+{
+    onMenu,
+    onGame,
+    onPause,
+    onGameOver
+}
