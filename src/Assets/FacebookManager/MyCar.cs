@@ -154,6 +154,7 @@ public class MyCar : MonoBehaviour
         pressedTime = 0;
         pressedFillAmount = 0;
         currentSpeed = 0;
+        levelDuration = 0;
         isPressed = false;
         transform.position = Vector3.zero;
         gameState = GameState.onMenu;
