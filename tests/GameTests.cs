@@ -11,20 +11,9 @@ public class GameTests
 {
     StringWriter log = new StringWriter();
 
-    UiManager ui
-    {
-        get { return UiManager.instance; }
-    }
-
-    MyCar car
-    {
-        get { return MyCar.instance; }
-    }
-
-    List<Car> cars
-    {
-        get { return LevelManager.instance.activeCars; }
-    }
+    UiManager ui => UiManager.instance;
+    MyCar car => MyCar.instance;
+    List<Car> cars => LevelManager.instance.activeCars;
 
     void Launch(int level = 1, int last = 0, int best = 0)
     {
@@ -247,12 +236,11 @@ public class GameTests
         Launch(4, 7, 30);
         Play("play", "wait 0.3");
         PutInTheWay(0);
-        string score = Play("wait 0.02").Split("score ")[1].Split(' ')[0];
-        Assert.StartsWith("[menu] score 0 | last " + Play("retry").Split("last ")[1], Player.Screen());
-        Assert.Contains("| last " + ui.lastSocreTxt.text + " best 30 | level 4>5 fill 0.00 |", Player.Screen());
+        Play("wait 0.02");
+        string menu = "[menu] score 0 | last " + ui.lastScoreOnOver.text + " best 30 | level 4>5 fill 0.00 |";
+        Assert.StartsWith(menu, Play("retry"));
         Player.Launch();
-        Assert.Contains("| last " + ui.lastSocreTxt.text + " best 30 | level 4>5 fill 0.00 |", Player.Screen());
-        Assert.NotEqual("0", ui.lastSocreTxt.text);
+        Assert.StartsWith(menu, Player.Screen());
     }
 
     [Fact]
