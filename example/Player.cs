@@ -8,7 +8,7 @@ using UnityEngine.UI;
 
 public static class Player
 {
-    static float lastZ, moving;
+    static float moving;
 
     public static void Main(string[] args)
     {
@@ -71,9 +71,9 @@ public static class Player
 
     static void Frame()
     {
-        lastZ = MyCar.instance.transform.position.z;
+        float _z = MyCar.instance.transform.position.z;
         Engine.Frame();
-        moving = (MyCar.instance.transform.position.z - lastZ) / Time.deltaTime;
+        moving = (MyCar.instance.transform.position.z - _z) / Time.deltaTime;
     }
 
     public static string Screen()

@@ -20,7 +20,7 @@ namespace UnityEngine
         }
 
         public static readonly List<GameObject> objects = new List<GameObject>();
-        public static int frame;
+        static int frame;
         static readonly List<Routine> routines = new List<Routine>();
         static HashSet<(BoxCollider, BoxCollider)> touching = new HashSet<(BoxCollider, BoxCollider)>();
 
@@ -31,7 +31,7 @@ namespace UnityEngine
             routines.Clear();
             touching.Clear();
             build();
-            foreach (MonoBehaviour _script in Scripts(objects.ToList()))
+            foreach (MonoBehaviour _script in Scripts(objects))
                 _script.Call("Awake");
         }
 
@@ -45,7 +45,7 @@ namespace UnityEngine
         public static void Frame()
         {
             frame++;
-            List<MonoBehaviour> _scripts = Scripts(objects.Where(o => o.activeInHierarchy).ToList());
+            List<MonoBehaviour> _scripts = Scripts(objects.Where(o => o.activeInHierarchy));
             foreach (MonoBehaviour _script in _scripts.Where(s => !s.started))
             {
                 _script.started = true;
@@ -62,7 +62,7 @@ namespace UnityEngine
 
         public static void SendAll(string methodName, params object[] args)
         {
-            foreach (MonoBehaviour _script in Scripts(objects.ToList()))
+            foreach (MonoBehaviour _script in Scripts(objects))
                 _script.Call(methodName, args);
         }
 
@@ -90,7 +90,7 @@ namespace UnityEngine
             routine.due = frame + Math.Max(1, (int)Math.Ceiling(_frames));
         }
 
-        static List<MonoBehaviour> Scripts(List<GameObject> from)
+        static List<MonoBehaviour> Scripts(IEnumerable<GameObject> from)
         {
             return from.SelectMany(o => o.components.OfType<MonoBehaviour>()).ToList();
         }
@@ -115,9 +115,9 @@ namespace UnityEngine
                     _now.Add((a, b));
                     if (touching.Contains((a, b)))
                         continue;
-                    foreach (MonoBehaviour _script in Scripts(new List<GameObject> { a.gameObject }))
+                    foreach (MonoBehaviour _script in Scripts(new[] { a.gameObject }))
                         _script.Call("OnTriggerEnter", b);
-                    foreach (MonoBehaviour _script in Scripts(new List<GameObject> { b.gameObject }))
+                    foreach (MonoBehaviour _script in Scripts(new[] { b.gameObject }))
                         _script.Call("OnTriggerEnter", a);
                 }
             }
