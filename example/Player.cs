@@ -36,10 +36,7 @@ public static class Player
         switch (_words.Length > 0 ? _words[0] : "")
         {
             case "play":
-                if (!ui.menuPanel.activeSelf)
-                    return "the menu is not up";
-                ui.StartGame();
-                break;
+                return Tap(ui.menuPanel, "the menu", ui.StartGame);
             case "hold":
             case "release":
                 Input.Touch(_words[0] == "hold");
@@ -50,15 +47,9 @@ public static class Player
                     Frame();
                 break;
             case "next":
-                if (!ui.levelPassPanel.activeSelf)
-                    return "the level-passed panel is not up";
-                ui.NextLevel();
-                break;
+                return Tap(ui.levelPassPanel, "the level-passed panel", ui.NextLevel);
             case "retry":
-                if (!ui.gameOverPanel.activeSelf)
-                    return "the game-over panel is not up";
-                Launch();
-                break;
+                return Tap(ui.gameOverPanel, "the game-over panel", Launch);
             case "pause":
             case "resume":
                 Engine.SendAll("OnApplicationPause", _words[0] == "pause");
@@ -66,6 +57,15 @@ public static class Player
             default:
                 return "unknown command: " + line;
         }
+        return Screen();
+    }
+
+    // A tap on a panel that isn't up changes nothing.
+    static string Tap(GameObject panel, string name, Action tap)
+    {
+        if (!panel.activeSelf)
+            return name + " is not up";
+        tap();
         return Screen();
     }
 

@@ -38,7 +38,8 @@ namespace UnityEngine
         // Takes a built object and its children out of the scene, to be copied by Instantiate.
         public static GameObject MakePrefab(GameObject root)
         {
-            objects.RemoveAll(o => Tree(root).Contains(o));
+            List<GameObject> _parts = Tree(root).ToList();
+            objects.RemoveAll(_parts.Contains);
             return root;
         }
 
