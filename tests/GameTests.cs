@@ -209,7 +209,8 @@ public class GameTests
         Play("next", "wait 0.1");
         PutInTheWay(0);
         Play("wait 0.02");
-        Assert.Equal(new[] { ":20 ", ":10 ", ":20 " }, Events("RoundDuration").Select(e => e.Substring(e.LastIndexOf(':'), 4)));
+        Assert.Equal(new[] { ":20 ", ":10 " }, Events("LevelDuration").Select(e => e.Substring(e.LastIndexOf(':'), 4)));
+        Assert.Equal(new[] { ":20 " }, Events("RoundDuration").Select(e => e.Substring(e.LastIndexOf(':'), 4)));
     }
 
     [Fact]
@@ -262,7 +263,8 @@ public class GameTests
         MyGa.instance.RoundDuration(500.5f);
         MyGa.instance.LevelDuration(80);
         MyGa.instance.LevelDuration(80.5f);
-        Assert.Equal(new[] { "10", "20", ">500++", "80", ">80++" }, Events("RoundDuration").Select(e => e.Split(':')[2].Split(' ')[0]));
+        Assert.Equal(new[] { "10", "20", ">500++" }, Events("RoundDuration").Select(e => e.Split(':')[2].Split(' ')[0]));
+        Assert.Equal(new[] { "80", ">80++" }, Events("LevelDuration").Select(e => e.Split(':')[2].Split(' ')[0]));
     }
 
     [Fact]

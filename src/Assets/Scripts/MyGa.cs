@@ -58,39 +58,39 @@ public class MyGa : MonoBehaviour
     {
         if (duration <= 10)
         {
-            GameAnalyticsSDK.GameAnalytics.NewDesignEvent("MyMetaData:RoundDuration:10", 1f);
+            GameAnalyticsSDK.GameAnalytics.NewDesignEvent("MyMetaData:LevelDuration:10", 1f);
         }
         else if (duration <= 20)
         {
-            GameAnalyticsSDK.GameAnalytics.NewDesignEvent("MyMetaData:RoundDuration:20", 1f);
+            GameAnalyticsSDK.GameAnalytics.NewDesignEvent("MyMetaData:LevelDuration:20", 1f);
         }
         else if (duration <= 30)
         {
-            GameAnalyticsSDK.GameAnalytics.NewDesignEvent("MyMetaData:RoundDuration:30", 1f);
+            GameAnalyticsSDK.GameAnalytics.NewDesignEvent("MyMetaData:LevelDuration:30", 1f);
         }
         else if (duration <= 40)
         {
-            GameAnalyticsSDK.GameAnalytics.NewDesignEvent("MyMetaData:RoundDuration:40", 1f);
+            GameAnalyticsSDK.GameAnalytics.NewDesignEvent("MyMetaData:LevelDuration:40", 1f);
         }
         else if (duration <= 50)
         {
-            GameAnalyticsSDK.GameAnalytics.NewDesignEvent("MyMetaData:RoundDuration:50", 1f);
+            GameAnalyticsSDK.GameAnalytics.NewDesignEvent("MyMetaData:LevelDuration:50", 1f);
         }
         else if (duration <= 60)
         {
-            GameAnalyticsSDK.GameAnalytics.NewDesignEvent("MyMetaData:RoundDuration:60", 1f);
+            GameAnalyticsSDK.GameAnalytics.NewDesignEvent("MyMetaData:LevelDuration:60", 1f);
         }
         else if (duration <= 70)
         {
-            GameAnalyticsSDK.GameAnalytics.NewDesignEvent("MyMetaData:RoundDuration:70", 1f);
+            GameAnalyticsSDK.GameAnalytics.NewDesignEvent("MyMetaData:LevelDuration:70", 1f);
         }
         else if (duration <= 80)
         {
-            GameAnalyticsSDK.GameAnalytics.NewDesignEvent("MyMetaData:RoundDuration:80", 1f);
+            GameAnalyticsSDK.GameAnalytics.NewDesignEvent("MyMetaData:LevelDuration:80", 1f);
         }
         else
         {
-            GameAnalyticsSDK.GameAnalytics.NewDesignEvent("MyMetaData:RoundDuration:>80++", 1f);
+            GameAnalyticsSDK.GameAnalytics.NewDesignEvent("MyMetaData:LevelDuration:>80++", 1f);
         }
     }
     public void GameOverLevel()
