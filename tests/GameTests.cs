@@ -277,8 +277,8 @@ public class GameTests
             Assert.InRange(LevelParameters.GetVerticleRoadSquence(), 1, 10);
             Assert.InRange(LevelParameters.GetVerticleEmtySquence(), 0, 2);
             Assert.InRange(LevelParameters.GetHowManyCarOnLine(), 1, 3);
-            Assert.Contains(LevelParameters.GetMindDistanceBetweenCars(), new[] { 5f, 6f, 7f });
-            Assert.Contains(LevelParameters.GetMindCarSpeed(), new[] { 2f, 2.35f, 2.7f });
+            Assert.Contains(LevelParameters.GetMinDistanceBetweenCars(), new[] { 5f, 6f, 7f });
+            Assert.Contains(LevelParameters.GetMinCarSpeed(), new[] { 2f, 2.35f, 2.7f });
         }
     }
 

@@ -7,7 +7,7 @@ public class VerticleRoadInfo
 
     public int howManyCarOnLine;
 
-    public float mindDistanceBetweenCars;
+    public float minDistanceBetweenCars;
 
     public float minCarSpeed;
 
@@ -80,8 +80,8 @@ public class LevelManager : MonoBehaviour
                     VerticleRoadInfo _verticleRoadInfo = new VerticleRoadInfo();
                     _verticleRoadInfo.type = VerticleType.road;
                     _verticleRoadInfo.howManyCarOnLine = LevelParameters.GetHowManyCarOnLine();
-                    _verticleRoadInfo.mindDistanceBetweenCars = LevelParameters.GetMindDistanceBetweenCars();
-                    _verticleRoadInfo.minCarSpeed = LevelParameters.GetMindCarSpeed() + Random.Range(0, .05f);
+                    _verticleRoadInfo.minDistanceBetweenCars = LevelParameters.GetMinDistanceBetweenCars();
+                    _verticleRoadInfo.minCarSpeed = LevelParameters.GetMinCarSpeed() + Random.Range(0, .05f);
                     _level.verticlesRoads.Add(_verticleRoadInfo);
                     count++;
                 }
@@ -155,25 +155,25 @@ public class LevelManager : MonoBehaviour
                         howManyLeft = 1;
                 }
 
-                float _extraSpace = Random.Range(0, rightSpawnPos * 2 - _verticleRoadInfo.mindDistanceBetweenCars * howManyLeft);
+                float _extraSpace = Random.Range(0, rightSpawnPos * 2 - _verticleRoadInfo.minDistanceBetweenCars * howManyLeft);
 
                 for (int j = 0; j < howManyLeft; j++)
                 {
                     Car _car = SpawnCar();
                     _car.StartEngine(new Vector3(leftSpawnPos + j * 
-                        _verticleRoadInfo.mindDistanceBetweenCars + _extraSpace, 0,  _road.position.z - .375f), _verticleRoadInfo.minCarSpeed, 1);
+                        _verticleRoadInfo.minDistanceBetweenCars + _extraSpace, 0,  _road.position.z - .375f), _verticleRoadInfo.minCarSpeed, 1);
 
                 }
 
 
-                 _extraSpace = Random.Range(0, rightSpawnPos * 2 - _verticleRoadInfo.mindDistanceBetweenCars * howManyRight);
+                 _extraSpace = Random.Range(0, rightSpawnPos * 2 - _verticleRoadInfo.minDistanceBetweenCars * howManyRight);
 
 
                 for (int j = 0; j < howManyRight; j++)
                 {
                     Car _car = SpawnCar();
                     _car.StartEngine(new Vector3( rightSpawnPos - j *
-                        _verticleRoadInfo.mindDistanceBetweenCars - _extraSpace, 0, _road.position.z + .375f), _verticleRoadInfo.minCarSpeed, -1);
+                        _verticleRoadInfo.minDistanceBetweenCars - _extraSpace, 0, _road.position.z + .375f), _verticleRoadInfo.minCarSpeed, -1);
 
                 }
             }

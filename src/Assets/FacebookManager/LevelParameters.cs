@@ -92,7 +92,7 @@ public class LevelParameters : MonoBehaviour
     }
 
 
-    public static float GetMindDistanceBetweenCars()
+    public static float GetMinDistanceBetweenCars()
     {
         int r = Random.Range(0, 100);
 
@@ -106,7 +106,7 @@ public class LevelParameters : MonoBehaviour
     }
 
 
-    public static float GetMindCarSpeed()
+    public static float GetMinCarSpeed()
     {
         int r = Random.Range(0, 100);
 
