@@ -60,7 +60,7 @@ public class UiManager : MonoBehaviour
         }
     }
 
-    public int BestScoree
+    public int BestScore
     {
         get
         {
@@ -76,7 +76,7 @@ public class UiManager : MonoBehaviour
     void Start()
     {
         LastScore = LastScore;
-        BestScoree = BestScoree;
+        BestScore = BestScore;
         instance = this;
         menuPanel.SetActive(true);
         gamePanel.SetActive(false);
@@ -137,9 +137,9 @@ public class UiManager : MonoBehaviour
         gameOverPanel.SetActive(true);
         MyCar.gameState = GameState.onGameOver;
         LastScore = Score;
-        if (LastScore > BestScoree)
+        if (LastScore > BestScore)
         {
-            BestScoree = LastScore;
+            BestScore = LastScore;
         }
         Score = 0;
         MyGa.instance.GameOverLevel();
