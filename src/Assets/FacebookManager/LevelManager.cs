@@ -62,13 +62,11 @@ public class LevelManager : MonoBehaviour
 
         _level.distance = LevelParameters.GetLevelDistance();
 
-        int tempDistance = _level.distance;
-
         int count = 0;
 
         bool nextIsRoad = true;
 
-        while (count < tempDistance)
+        while (count < _level.distance)
         {
 
             if (nextIsRoad)
@@ -113,9 +111,7 @@ public class LevelManager : MonoBehaviour
 
     public void CreateLevel()
     {
-        Level level = new Level();
-
-        level = GetLevelInfo();
+        Level level = GetLevelInfo();
 
         float _lastPos = 0;
 

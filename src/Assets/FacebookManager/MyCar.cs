@@ -158,7 +158,6 @@ public class MyCar : MonoBehaviour
         isPressed = false;
         transform.position = Vector3.zero;
         gameState = GameState.onMenu;
-        transform.position = Vector3.zero;
         MakeTurboOff();
     }
 
