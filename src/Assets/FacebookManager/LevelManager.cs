@@ -223,14 +223,14 @@ public class LevelManager : MonoBehaviour
 
     public void ClearLevel()
     {
-        for (int i = 0; i < activeRoads.Count; i--, i++)
+        for (int i = 0; i < activeRoads.Count;)
         {
             activeRoads[i].position = Vector3.one * -200;
             passiveRoads.Add(activeRoads[i]);
             activeRoads.RemoveAt(i);
         }
 
-        for (int i = 0; i < activeCars.Count; i--, i++)
+        for (int i = 0; i < activeCars.Count;)
         {
             activeCars[i].running = false;
             activeCars[i].transform.position = Vector3.one * -100;
