@@ -52,6 +52,11 @@ public class GameTests
         return log.ToString().Split('\n').Where(l => l.Contains(name)).ToList();
     }
 
+    IEnumerable<string> Buckets(string name)
+    {
+        return Events("MyMetaData:" + name + ":").Select(e => e.Split(':')[2].Split(' ')[0]);
+    }
+
     [Fact]
     public void LaunchShowsTheMenuAndLaysOutALevel()
     {
@@ -209,8 +214,8 @@ public class GameTests
         Play("next", "wait 0.1");
         PutInTheWay(0);
         Play("wait 0.02");
-        Assert.Equal(new[] { ":20 ", ":10 " }, Events("LevelDuration").Select(e => e.Substring(e.LastIndexOf(':'), 4)));
-        Assert.Equal(new[] { ":20 " }, Events("RoundDuration").Select(e => e.Substring(e.LastIndexOf(':'), 4)));
+        Assert.Equal(new[] { "20", "10" }, Buckets("LevelDuration"));
+        Assert.Equal(new[] { "20" }, Buckets("RoundDuration"));
     }
 
     [Fact]
@@ -263,8 +268,8 @@ public class GameTests
         MyGa.instance.RoundDuration(500.5f);
         MyGa.instance.LevelDuration(80);
         MyGa.instance.LevelDuration(80.5f);
-        Assert.Equal(new[] { "10", "20", ">500++" }, Events("RoundDuration").Select(e => e.Split(':')[2].Split(' ')[0]));
-        Assert.Equal(new[] { "80", ">80++" }, Events("LevelDuration").Select(e => e.Split(':')[2].Split(' ')[0]));
+        Assert.Equal(new[] { "10", "20", ">500++" }, Buckets("RoundDuration"));
+        Assert.Equal(new[] { "80", ">80++" }, Buckets("LevelDuration"));
     }
 
     [Fact]
